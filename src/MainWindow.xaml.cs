@@ -1,0 +1,150 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Windows;
+using System.Windows.Controls;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using TZONE.AVL19.Protocols;
+
+namespace WpfApplication1
+{
+    /// <summary>
+    /// MainWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        #region Attribute
+        private TcpListener _TcpListener;
+        private TcpClient _TcpClient;
+        protected NetworkStream _NetStream;
+        private bool _IsRun = false;
+        #endregion
+
+
+        #region Event
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+
+        private void btnListener_Click(object sender, RoutedEventArgs e)
+        {
+            // A second click is ignored while running, since the port is already bound.
+            if (this._IsRun) return;
+            // A non-numeric port throws FormatException before the listener starts.
+            var Port = Convert.ToInt32(txtPort.Text.Trim());
+
+            //第一步：在指定端口号上启动 TCPSocket 监听服务
+            _TcpListener = new TcpListener(new IPEndPoint(IPAddress.Any, Port));
+            _TcpListener.Start();
+            this._IsRun = true;
+            Print($"Listener ({Port}) was started");
+
+
+            //第二步:获取 TCPClient
+            Task taskListen = new Task(() =>
+             {
+                // This loop never waits when no data is ready, so it keeps one core busy between
+                // packets.
+                while (this._IsRun)
+                {
+                    // Only one client is accepted; after it disconnects _TcpClient stays set, so a
+                    // new device is never accepted.
+                    if (_TcpClient == null)
+                    {
+                        _TcpClient = _TcpListener.AcceptTcpClient();
+                        Print("A new connected! remote:" + _TcpClient.Client.RemoteEndPoint.ToString());
+
+                        this._NetStream = _TcpClient.GetStream();
+                    }
+
+                    //第三步: 读取数据
+                    if (_TcpClient.Connected && this._NetStream.DataAvailable)
+                    {
+                        byte[] data = null;
+                        // Available can be smaller than a full device message, so one message may
+                        // be split across several reads and decoded in parts.
+                        data = new byte[this._TcpClient.Available];
+                        this._NetStream.Read(data, 0, data.Length);
+                        string HEX = BitConverter.ToString(data, 0, data.Length).Replace("-", "");
+                        string ASCII = Encoding.ASCII.GetString(data, 0, data.Length).Trim(new char[] { '\0' }); ;
+                        Print($"HEX:{HEX} ASCII:{ASCII}");
+
+
+
+                        //第四步: 解析数据
+                        Analysis(data);
+
+                    }
+
+
+
+                }
+             });
+            taskListen.Start();
+             
+        }
+      
+        private void Print(string msg)
+        {
+            msg = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ffff") + "： " + msg + "\r";
+            // Print is called from the background listen task, so the append is marshalled to the
+            // UI thread; Invoke blocks the task until the log is updated.
+            this.rtbLog.Dispatcher.Invoke((Action)(() => {
+                this.rtbLog.AppendText(msg);
+                this.rtbLog.ScrollToEnd();
+            })); 
+        }
+
+        /// <summary>
+        /// 解析数据
+        /// </summary>
+        public void Analysis(byte[] data)
+        {
+            // Any exception during decoding is swallowed, so this default text is what gets logged
+            // for every packet that fails to decode.
+            var msg = "Analysis error";
+            try
+            {
+                // Bytes 4 and 5 are read as the protocol header; a packet shorter than 6 bytes
+                // throws here and only the default error message is logged.
+                var pInfoCode = System.Text.Encoding.ASCII.GetString(data, 4, 2);//协议头
+                if (pInfoCode == "$$")
+                {
+                    var gx19 = new Generic().Analysis(data);
+                    if (gx19 != null)
+                    {
+                        msg = "IMEI：" + gx19.IMEI + " => Analysis Success";
+
+                        var tag19List = new TAG().ConvertTag06(gx19.Tag06List);
+                        if (tag19List != null && tag19List.Count() > 0)
+                        {
+                            msg += "\r\nTagList:\r\n";
+                            for (int i = 0; i < tag19List.Count; i++)
+                            {
+                                msg += (i + 1) + "、SN:" + tag19List[i].SN + "\r\n";
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+            this.Print(msg);
+        }
+
+
+
+        #endregion
+
+
+
+    }
+
+
+
+}
