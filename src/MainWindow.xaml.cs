@@ -46,12 +46,10 @@ namespace WpfApplication1
             //第二步:获取 TCPClient
             Task taskListen = new Task(() =>
              {
-                // This loop never waits when no data is ready, so it keeps one core busy between
-                // packets.
                 while (this._IsRun)
                 {
-                    // Only one client is accepted; after it disconnects _TcpClient stays set, so a
-                    // new device is never accepted.
+                    // A client is accepted when none is connected, so a device that reconnects is
+                    // accepted again.
                     if (_TcpClient == null)
                     {
                         _TcpClient = _TcpListener.AcceptTcpClient();
@@ -61,6 +59,14 @@ namespace WpfApplication1
                     }
 
                     //第三步: 读取数据
+                    // Waits until the device sends or disconnects; readable with nothing available
+                    // means the device has gone.
+                    if (_TcpClient.Client.Poll(-1, SelectMode.SelectRead) && _TcpClient.Available == 0)
+                    {
+                        _TcpClient.Close();
+                        _TcpClient = null;
+                        continue;
+                    }
                     if (_TcpClient.Connected && this._NetStream.DataAvailable)
                     {
                         byte[] data = null;
