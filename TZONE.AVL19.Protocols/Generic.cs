@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace TZONE.AVL19.Protocols
 {
@@ -33,6 +34,25 @@ namespace TZONE.AVL19.Protocols
                 }
             }
             return gx19;
+        }
+
+        /// <summary>
+        /// 从接收缓冲区取出下一个数据包: TZ 包收齐包长所示的字节后取出, 未收齐时返回 null 并留在缓冲区;
+        /// 其它数据整段取出; 缓冲区为空时返回 null
+        /// </summary>
+        public static byte[] TakePacket(ref byte[] buffer)
+        {
+            int length = buffer.Length;
+            if (length > 1 && buffer[0] == 'T' && buffer[1] == 'Z')
+            {
+                if (length < 4 || ReadUInt16(buffer, 2) + 6 > length) return null;
+                length = ReadUInt16(buffer, 2) + 6;
+            }
+            if (length == 0) return null;
+
+            var packet = buffer.Take(length).ToArray();
+            buffer = buffer.Skip(length).ToArray();
+            return packet;
         }
 
         private static int ReadUInt16(byte[] data, int index)

@@ -20,6 +20,7 @@ namespace WpfApplication1
         private TcpClient _TcpClient;
         protected NetworkStream _NetStream;
         private bool _IsRun = false;
+        private byte[] _Buffer = new byte[0];
         #endregion
 
 
@@ -65,23 +66,27 @@ namespace WpfApplication1
                     {
                         _TcpClient.Close();
                         _TcpClient = null;
+                        _Buffer = new byte[0];
                         continue;
                     }
                     if (_TcpClient.Connected && this._NetStream.DataAvailable)
                     {
                         byte[] data = null;
-                        // Available can be smaller than a full device message, so one message may
-                        // be split across several reads and decoded in parts.
+                        // The bytes read are added to those left from earlier reads, and each whole
+                        // packet is taken from them, so a message split across reads is decoded once whole.
                         data = new byte[this._TcpClient.Available];
-                        this._NetStream.Read(data, 0, data.Length);
-                        string HEX = BitConverter.ToString(data, 0, data.Length).Replace("-", "");
-                        string ASCII = Encoding.ASCII.GetString(data, 0, data.Length).Trim(new char[] { '\0' }); ;
-                        Print($"HEX:{HEX} ASCII:{ASCII}");
+                        _Buffer = _Buffer.Concat(data.Take(this._NetStream.Read(data, 0, data.Length))).ToArray();
+                        while ((data = Generic.TakePacket(ref _Buffer)) != null)
+                        {
+                            string HEX = BitConverter.ToString(data, 0, data.Length).Replace("-", "");
+                            string ASCII = Encoding.ASCII.GetString(data, 0, data.Length).Trim(new char[] { '\0' }); ;
+                            Print($"HEX:{HEX} ASCII:{ASCII}");
 
 
 
-                        //第四步: 解析数据
-                        Analysis(data);
+                            //第四步: 解析数据
+                            Analysis(data);
+                        }
 
                     }
 

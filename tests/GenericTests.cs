@@ -31,4 +31,18 @@ public class GenericTests
         var data = Convert.FromHexString(ThreeTags);
         Assert.Null(new Generic().Analysis(data.Take(data.Length / 2).ToArray()));
     }
+
+    [Fact]
+    public void TakePacketWaitsForWholePacketsAcrossReads()
+    {
+        var three = Convert.FromHexString(ThreeTags);
+        var buffer = three.Take(50).ToArray();
+        Assert.Null(Generic.TakePacket(ref buffer));
+
+        buffer = buffer.Concat(three.Skip(50)).Concat(Convert.FromHexString(NoTags)).ToArray();
+        Assert.Equal(three, Generic.TakePacket(ref buffer));
+        Assert.Equal("863835025559464", new Generic().Analysis(Generic.TakePacket(ref buffer)).IMEI);
+        Assert.Empty(buffer);
+        Assert.Null(Generic.TakePacket(ref buffer));
+    }
 }
