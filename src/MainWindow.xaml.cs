@@ -34,12 +34,21 @@ namespace WpfApplication1
         {
             // A second click is ignored while running, since the port is already bound.
             if (this._IsRun) return;
-            // A non-numeric port throws FormatException before the listener starts.
-            var Port = Convert.ToInt32(txtPort.Text.Trim());
+            int Port;
+            try
+            {
+                Port = Convert.ToInt32(txtPort.Text.Trim());
 
-            //第一步：在指定端口号上启动 TCPSocket 监听服务
-            _TcpListener = new TcpListener(new IPEndPoint(IPAddress.Any, Port));
-            _TcpListener.Start();
+                //第一步：在指定端口号上启动 TCPSocket 监听服务
+                _TcpListener = new TcpListener(new IPEndPoint(IPAddress.Any, Port));
+                _TcpListener.Start();
+            }
+            catch (Exception ex)
+            {
+                // A port that is not a number, out of range or already in use is logged, not thrown.
+                Print("Listener failed: " + ex.Message);
+                return;
+            }
             this._IsRun = true;
             Print($"Listener ({Port}) was started");
 
