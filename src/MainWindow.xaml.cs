@@ -123,13 +123,12 @@ namespace WpfApplication1
         /// </summary>
         public void Analysis(byte[] data)
         {
-            // Any exception during decoding is swallowed, so this default text is what gets logged
-            // for every packet that fails to decode.
+            // A packet that fails to decode is logged with this text, followed by the exception's message.
             var msg = "Analysis error";
             try
             {
                 // Bytes 4 and 5 are read as the protocol header; a packet shorter than 6 bytes
-                // throws here and only the default error message is logged.
+                // throws here and the error is logged.
                 var pInfoCode = System.Text.Encoding.ASCII.GetString(data, 4, 2);//协议头
                 if (pInfoCode == "$$")
                 {
@@ -150,9 +149,9 @@ namespace WpfApplication1
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                msg += ": " + ex.Message;
             }
             this.Print(msg);
         }
