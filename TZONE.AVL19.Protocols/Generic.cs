@@ -45,8 +45,9 @@ namespace TZONE.AVL19.Protocols
             int length = buffer.Length;
             if (length > 1 && buffer[0] == 'T' && buffer[1] == 'Z')
             {
-                if (length < 4 || ReadUInt16(buffer, 2) + 6 > length) return null;
+                if (length < 4) return null;
                 length = ReadUInt16(buffer, 2) + 6;
+                if (length > buffer.Length) return null;
             }
             if (length == 0) return null;
 
