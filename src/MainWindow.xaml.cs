@@ -30,6 +30,15 @@ namespace WpfApplication1
             InitializeComponent();
         }
 
+        protected override void OnClosed(EventArgs e)
+        {
+            // Closing the window ends the listen loop and releases the port and the device's connection.
+            this._IsRun = false;
+            _TcpListener?.Stop();
+            _TcpClient?.Close();
+            base.OnClosed(e);
+        }
+
         private void btnListener_Click(object sender, RoutedEventArgs e)
         {
             // A second click is ignored while running, since the port is already bound.
