@@ -97,7 +97,7 @@ namespace WpfApplication1
                         while ((data = Generic.TakePacket(ref _Buffer)) != null)
                         {
                             string HEX = BitConverter.ToString(data, 0, data.Length).Replace("-", "");
-                            string ASCII = Encoding.ASCII.GetString(data, 0, data.Length).Trim(new char[] { '\0' }); ;
+                            string ASCII = Encoding.ASCII.GetString(data, 0, data.Length).Trim(new char[] { '\0' });
                             Print($"HEX:{HEX} ASCII:{ASCII}");
 
 
